@@ -1,0 +1,134 @@
+using System;
+using System.Collections.Specialized;
+using System.Collections;
+
+
+namespace AmazonSigninTest
+{
+
+
+	public class PriceAdjuster
+	{
+		public PriceAdjuster()
+		{
+		}
+
+		public decimal MethodA(string StoreID , 
+								decimal LowestAllowedPrice ,
+								decimal PriceCut ,
+								decimal SetPriceIfonlyOneItemIsAvailable , 
+								AmazonProduct CurrentAmazonProduct)
+		{
+			decimal LowestPriceThatDoesNotIncludeOurStore = new decimal(-1);
+			decimal NewPrice = new decimal(-1);
+
+			if (CurrentAmazonProduct.Condition == 1)
+			{
+				LowestPriceThatDoesNotIncludeOurStore = GetLowestRealPrice(StoreID , CurrentAmazonProduct ,true , true , true);
+			}
+			else if (CurrentAmazonProduct.Condition == 0)
+			{
+				LowestPriceThatDoesNotIncludeOurStore = GetLowestRealPrice(StoreID , CurrentAmazonProduct ,false , true , false);
+			}
+			else if (CurrentAmazonProduct.Condition == 2)
+			{
+				LowestPriceThatDoesNotIncludeOurStore = GetLowestRealPrice(StoreID , CurrentAmazonProduct ,false , false , true);
+			}
+
+			if (LowestPriceThatDoesNotIncludeOurStore > 0)
+			{
+				NewPrice = LowestPriceThatDoesNotIncludeOurStore - PriceCut ;
+			}
+			else
+			{
+				NewPrice = SetPriceIfonlyOneItemIsAvailable ;
+			}
+			if (NewPrice < LowestAllowedPrice)
+			{
+				NewPrice = LowestAllowedPrice ;
+			}
+			return NewPrice;
+		}
+
+		public decimal GetLowestRealPrice(string StoreID , AmazonProduct CurrentAmazonProduct,bool IncludeUsed, bool IncludeNew , bool IncludeCollectable)
+		{
+			decimal LowestPriceX = new decimal(-1);
+			decimal LowestPriceN = new decimal(-1);
+			decimal LowestPriceC = new decimal(-1);
+			if (IncludeUsed)
+			{
+				LowestPriceX = GetLowestPriceThatDoesNotContainSellerID(StoreID.Trim() , CurrentAmazonProduct.UsedPrices );
+			}
+			
+			if (IncludeNew)
+			{
+				LowestPriceN = GetLowestPriceThatDoesNotContainSellerID(StoreID.Trim() , CurrentAmazonProduct.NewPrices );
+			}
+			if (IncludeCollectable)
+			{
+				LowestPriceC = GetLowestPriceThatDoesNotContainSellerID(StoreID.Trim() , CurrentAmazonProduct.CollectablePrices );
+			}
+
+			return LowestOfThreePrices(LowestPriceX	, LowestPriceN , LowestPriceC );
+		}
+
+		public decimal LowestOfThreePrices(decimal A , decimal B , decimal C)
+		{
+			ArrayList xa = new ArrayList();
+			if (A > new decimal(0))
+			{
+				xa.Add ((decimal)A);
+			}
+			if (B > new decimal(0))
+			{
+				xa.Add ((decimal) B);
+			}
+			if (C > new decimal(0))
+			{
+				xa.Add ((decimal) C);
+			}
+			if (xa.Count < 1)
+
+			{
+				return new decimal(-1);
+			}
+			xa.Sort();
+			return (decimal)xa[0];
+
+		}
+
+		public decimal GetLowestPriceThatDoesNotContainSellerID(string StoreID , AmazonProduct.PriceData CurrentPriceData)
+		{
+			if (CurrentPriceData.IsSetSuccessfully == false)
+			{
+				return new decimal(-1);
+			}
+
+			StringCollection ExcludedBaseSellerIDs = new StringCollection();
+			StringCollection ExcludedBaseSellerPrices = new StringCollection();
+
+			for (int cv = 0 ; cv < CurrentPriceData.BaseSellerIDInfoArray.Length ; cv++)
+			{
+				string CurrentSellerIDBase = CurrentPriceData.BaseSellerIDInfoArray[cv].Trim();
+				if (CurrentSellerIDBase != StoreID.Trim())
+				{
+					ExcludedBaseSellerIDs.Add(CurrentSellerIDBase);
+					string PriceString = CurrentPriceData.LowestPrices[cv].ToString();
+					ExcludedBaseSellerPrices.Add(PriceString);
+				}
+
+			}
+
+			if (ExcludedBaseSellerPrices.Count > 0)
+			{
+				return Convert.ToDecimal(ExcludedBaseSellerPrices[0]);
+			}
+			else
+			{
+				return new decimal(-1);
+			}
+
+		}
+
+	}
+}
