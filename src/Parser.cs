@@ -1,4 +1,7 @@
 using System;
+using System.Collections;
+using System.Text.RegularExpressions;
+using System.Web;
 using mshtml;
 
 namespace AmazonSigninTest
@@ -9,6 +12,66 @@ namespace AmazonSigninTest
 		{
 		}
 
+		public OpenListing[] ParseOpenListingsPage(string PageHTML)
+		{
+			AmazonProduct.DataGrabber aGrabber = new AmazonProduct.DataGrabber();
+			ArrayList xOpenListings = new ArrayList();
+			string[] rows = aGrabber.GetDataPerserveCase(PageHTML, "<tr", "</tr>");
+			for (int irow = 0 ; irow < rows.Length ; irow++)
+			{
+				string[] cells = aGrabber.GetDataPerserveCase(rows[irow], "<td", "</td>");
+				if (cells.Length == 0)
+				{
+					continue; // the header row
+				}
+				OpenListing xOpenListing = new OpenListing();
+				try
+				{
+					xOpenListing.MerchantSKU = CellText(cells[0]);
+					xOpenListing.DateSubmitted = Convert.ToDateTime(CellText(cells[1]));
+					xOpenListing.ListingID = CellText(cells[2]);
+					xOpenListing.CurrentQuantity = Convert.ToInt32(CellText(cells[3]));
+					xOpenListing.Condition = CellText(cells[5]);
+					xOpenListing.SetCondition(xOpenListing.Condition);
+					string[] inputs = aGrabber.GetDataPerserveCase(rows[irow], "<input", ">");
+					for (int iinput = 0 ; iinput < inputs.Length ; iinput++)
+					{
+						string name = InputAttribute(inputs[iinput], "name");
+						string value = InputAttribute(inputs[iinput], "value");
+						if (name.StartsWith("a."))
+						{
+							xOpenListing.TagID = name.Substring(2);
+							xOpenListing.ProductID = value;
+						}
+						else if (name.StartsWith("t."))
+						{
+							xOpenListing.ProductName = value;
+						}
+						else if (name.StartsWith("cp."))
+						{
+							xOpenListing.CurrentPrice = Convert.ToDecimal(value);
+						}
+					}
+					xOpenListing.SetSuccessfully = true;
+				}
+				catch (Exception)
+				{
+				}
+				xOpenListings.Add(xOpenListing);
+			}
+			return (OpenListing[]) xOpenListings.ToArray(typeof(OpenListing));
+		}
+
+		private string CellText(string cell)
+		{
+			return HttpUtility.HtmlDecode(Regex.Replace(cell, "<[^>]*>", "")).Trim();
+		}
+
+		private string InputAttribute(string input, string name)
+		{
+			Match xMatch = Regex.Match(input, "\\s" + name + "\\s*=\\s*(\"([^\"]*)\"|'([^']*)')", RegexOptions.IgnoreCase);
+			return HttpUtility.HtmlDecode(xMatch.Groups[2].Value + xMatch.Groups[3].Value);
+		}
 	}
 	public partial class OpenListing  
 	{

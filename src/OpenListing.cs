@@ -1,0 +1,23 @@
+using System;
+
+namespace AmazonSigninTest
+{
+	public partial class OpenListing
+	{
+		public void Clear()
+		{
+			Misc = "";
+			TagID = "";
+			MerchantSKU = "";
+			ProductID = "";
+			CurrentPrice = new decimal(0);
+			CurrentQuantity = 0;
+			ListingID = "";
+			ProductName = "";
+			DateSubmitted = DateTime.MinValue;
+			Condition = "";
+			EnumeratedCondition = ItemCondition.NotSet;
+			SetSuccessfully = false;
+		}
+	}
+}
