@@ -520,6 +520,7 @@ namespace AmazonSigninTest {
 				StreamReader LoginStreamToString = new StreamReader(LoginResponseStream, Encoding.UTF8);
 
 				string returnString = LoginStreamToString.ReadToEnd();
+				LoginResponse.Close();
 				return returnString;
 			}
 			public string BasicGet(string InitialURL, string InitialReferer, string PostSourceData)
@@ -549,6 +550,7 @@ namespace AmazonSigninTest {
 				StreamReader LoginStreamToString = new StreamReader(LoginResponseStream, Encoding.UTF8);
 
 				string returnString = LoginStreamToString.ReadToEnd();
+				LoginResponse.Close();
 				return returnString;
 			}
 		}
