@@ -525,25 +525,16 @@ namespace AmazonSigninTest {
 			}
 			public string BasicGet(string InitialURL, string InitialReferer, string PostSourceData)
 			{
-				Uri loginURI = new Uri(InitialURL);
+				PostSourceData = HttpUtility.UrlEncode(PostSourceData);
+				Uri loginURI = new Uri(PostSourceData.Length > 0 ? InitialURL + "?" + PostSourceData : InitialURL);
 
 				HttpWebRequest LoginRequest = (HttpWebRequest )HttpWebRequest.Create(loginURI);
 				LoginRequest.Referer = InitialReferer;
 			
-				PostSourceData = HttpUtility.UrlEncode(PostSourceData);
-			
 				LoginRequest.Method = "GET";
 				LoginRequest.ContentType = "application/x-www-form-urlencoded"; //that's what IE uses to submit forms (multipart/form-data, is for uploading files)
 
-				LoginRequest.ContentLength = PostSourceData.Length;
-			
 				LoginRequest.UserAgent = "Mozilla/4.0 (compatible; MSIE 6.0; Windows NT 5.1)";
-			
-				Stream aStream = LoginRequest.GetRequestStream();
-				UTF8Encoding encoding = new UTF8Encoding();
-				byte[] bytePost = encoding.GetBytes(PostSourceData);
-				aStream.Write(bytePost, 0, bytePost.Length);
-				aStream.Close();
 			
 				HttpWebResponse LoginResponse = (HttpWebResponse)LoginRequest.GetResponse();
 				Stream LoginResponseStream = LoginResponse.GetResponseStream();
