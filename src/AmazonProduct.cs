@@ -71,12 +71,12 @@ namespace AmazonSigninTest {
 					Condition = AmazonProduct.ConditionUsed;
 					return true;
 				}
-				if (cond.IndexOf("new") > -1) {
-					Condition = AmazonProduct.ConditionNew;
-					return true;
-				}
 				if (cond.IndexOf("col") > -1) {
 					Condition = AmazonProduct.ConditionCollectable;
+					return true;
+				}
+				if (cond.IndexOf("new") > -1) {
+					Condition = AmazonProduct.ConditionNew;
 					return true;
 				}
 			}
