@@ -47,7 +47,7 @@ namespace AmazonSigninTest {
 			ThreadedWorkComplete = false;
 			UsedPrices.LookUp(ProductIDToLookUp,"used");
 			NewPrices.LookUp(ProductIDToLookUp,"new");
-			CollectablePrices.LookUp(ProductID,"collectible");
+			CollectablePrices.LookUp(ProductIDToLookUp,"collectible");
 			ThreadedRecorded = false;
 			ThreadedWorkComplete = true;
 		}

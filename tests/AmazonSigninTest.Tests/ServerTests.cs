@@ -84,6 +84,11 @@ public class ServerTests
 
 			product.Lookup("0201633612");
 			Assert.False(product.NewPrices.IsSetSuccessfully);
+
+			AmazonProduct threaded = new AmazonProduct();
+			threaded.ProductIDToLookUp = "0596004478";
+			threaded.LookupThreaded();
+			Assert.Equal(60.00m, threaded.CollectablePrices.LowestPrice);
 		}
 	}
 
