@@ -114,10 +114,10 @@ namespace AmazonSigninTest {
 				return CurrentPrice;
 			}
 			decimal resultPrice = -1;
-			if(mRaiseToJustUnderNextLowestPrice == true && CurrentPrice == CurrentPriceData.LowestPrice) {
+			if(mRaiseToJustUnderNextLowestPrice == true && CurrentPrice == CurrentPriceData.LowestPrice && CurrentPriceData.NextLowestPrice > CurrentPriceData.LowestPrice) {
 				//Price against the next lowest price
-				PriceData aPriceData = CurrentPriceData;
-				aPriceData.LowestPrice = aPriceData.NextLowestPrice;
+				PriceData aPriceData = new PriceData();
+				aPriceData.LowestPrice = CurrentPriceData.NextLowestPrice;
 				resultPrice = GetNormalSuggestedPrice(mPriceCut, aPriceData);
 			} else {
 				resultPrice = GetNormalSuggestedPrice(mPriceCut, CurrentPriceData);
@@ -238,7 +238,9 @@ namespace AmazonSigninTest {
 				return true;
 			}
 			private void SetFirstPriceGap() {
-				FirstPriceGap = NextLowestPrice - LowestPrice;
+				if(NextLowestPrice > LowestPrice) {
+					FirstPriceGap = NextLowestPrice - LowestPrice;
+				}
 			}
 			private bool SetNextLowestPrice() {
 				decimal[] oSortedList = GetSortedDecimalArray(LowestPrices);

@@ -63,7 +63,11 @@ public class PriceTests
 	{
 		AmazonProduct.PriceData none = Offers();
 		Assert.Equal(19.99m, Product(AmazonProduct.ConditionNew, 25m, none, Offers("A", 20m, "B", 30m), none).GetRecomendedPrice(5m, 0.01m, false));
-		Assert.Equal(29.99m, Product(AmazonProduct.ConditionNew, 20m, none, Offers("A", 20m, "B", 30m), none).GetRecomendedPrice(5m, 0.01m, false));
+		AmazonProduct.PriceData raised = Offers("A", 20m, "B", 30m);
+		Assert.Equal(29.99m, Product(AmazonProduct.ConditionNew, 20m, none, raised, none).GetRecomendedPrice(5m, 0.01m, false));
+		Assert.Equal(20m, raised.LowestPrice);
+		// no next lowest price to raise to: the price stays
+		Assert.Equal(20m, Product(AmazonProduct.ConditionNew, 20m, none, Offers("A", 20m), none).GetRecomendedPrice(5m, 0.01m, false));
 		Assert.Equal(14.99m, Product(AmazonProduct.ConditionUsed, 25m, Offers("A", 18m), Offers("B", 15m), none).GetRecomendedPrice(5m, 0.01m, false));
 		Assert.Equal(5m, Product(AmazonProduct.ConditionCollectable, 25m, none, none, Offers("A", 4m)).GetRecomendedPrice(5m, 0.01m, false));
 		Assert.Equal(25m, Product(AmazonProduct.ConditionCollectable, 25m, none, none, none).GetRecomendedPrice(5m, 0.01m, false));

@@ -84,6 +84,7 @@ public class ServerTests
 
 			product.Lookup("0201633612");
 			Assert.False(product.NewPrices.IsSetSuccessfully);
+			Assert.Equal(-1m, product.UsedPrices.FirstPriceGap);
 
 			AmazonProduct threaded = new AmazonProduct();
 			threaded.ProductIDToLookUp = "0596004478";
