@@ -113,7 +113,7 @@ namespace AmazonSigninTest
 				document.write(page);
 				this.HTMLDocument = document;
 				this.textBoxPage.Text = this.HTMLDocument.body.innerText;
-				this.buttonAdjustPrices.Enabled = true;
+				this.buttonAdjustPrices.Enabled = driver.finished;
 			}
 			catch (Exception ex)
 			{

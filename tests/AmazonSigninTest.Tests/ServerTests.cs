@@ -119,16 +119,28 @@ public class ServerTests
 			window.buttonGo.PerformClick();
 			Assert.Contains("Teach Yourself C# & .NET", window.textBoxPage.Text);
 			window.buttonAdjustPrices.PerformClick();
-			DateTime end = DateTime.Now.AddSeconds(30);
-			while (window.timer1.Enabled && DateTime.Now < end)
-			{
-				Application.DoEvents();
-				Thread.Sleep(1);
-			}
+			WaitForTheDriver(window);
 
 			Assert.Equal(Adjusted, PricesOnPage(window.HTMLDocument));
 			Assert.Contains("$94.99", window.textBoxPage.Text);
 			Assert.Equal(5, window.textBoxLog.Text.Split(new[] { "Title : " }, StringSplitOptions.None).Length - 1);
+
+			// Go while the driver runs loads the page, but Adjust Prices stays off until the driver has finished
+			window.buttonAdjustPrices.PerformClick();
+			window.buttonGo.PerformClick();
+			Assert.False(window.buttonAdjustPrices.Enabled);
+			WaitForTheDriver(window);
+			Assert.True(window.buttonAdjustPrices.Enabled);
+		}
+	}
+
+	static void WaitForTheDriver(Form1 window)
+	{
+		DateTime end = DateTime.Now.AddSeconds(30);
+		while (window.timer1.Enabled && DateTime.Now < end)
+		{
+			Application.DoEvents();
+			Thread.Sleep(1);
 		}
 	}
 }
