@@ -192,39 +192,39 @@ namespace AmazonSigninTest
 
 				if (xOpenListing[iolc].EnumeratedCondition == ItemCondition.Used_Acceptable)
 				{
-					CurrentProduct.Condition = 1;
+					CurrentProduct.Condition = AmazonProduct.ConditionUsed;
 				}
 				else if (xOpenListing[iolc].EnumeratedCondition ==  ItemCondition.Used_Good)
 				{
-					CurrentProduct.Condition = 1;
+					CurrentProduct.Condition = AmazonProduct.ConditionUsed;
 				}
 				else if (xOpenListing[iolc].EnumeratedCondition ==  ItemCondition.Used_Like_New)
 				{
-					CurrentProduct.Condition = 1;
+					CurrentProduct.Condition = AmazonProduct.ConditionUsed;
 				}
 				else if (xOpenListing[iolc].EnumeratedCondition ==  ItemCondition.Used_Very_Good)
 				{
-					CurrentProduct.Condition = 1;
+					CurrentProduct.Condition = AmazonProduct.ConditionUsed;
 				}
 				else if (xOpenListing[iolc].EnumeratedCondition ==  ItemCondition.New)
 				{
-					CurrentProduct.Condition = 0;
+					CurrentProduct.Condition = AmazonProduct.ConditionNew;
 				}
 				else if (xOpenListing[iolc].EnumeratedCondition ==  ItemCondition.Collectible_Acceptable)
 				{
-					CurrentProduct.Condition = 2;
+					CurrentProduct.Condition = AmazonProduct.ConditionCollectable;
 				}
 				else if (xOpenListing[iolc].EnumeratedCondition ==  ItemCondition.Collectible_Good)
 				{
-					CurrentProduct.Condition = 2;
+					CurrentProduct.Condition = AmazonProduct.ConditionCollectable;
 				}
 				else if (xOpenListing[iolc].EnumeratedCondition ==  ItemCondition.Collectible_Like_New)
 				{
-					CurrentProduct.Condition = 2;
+					CurrentProduct.Condition = AmazonProduct.ConditionCollectable;
 				}
 				else if (xOpenListing[iolc].EnumeratedCondition ==  ItemCondition.Collectible_Very_Good)
 				{
-					CurrentProduct.Condition = 2;
+					CurrentProduct.Condition = AmazonProduct.ConditionCollectable;
 				}
 
 
@@ -305,39 +305,39 @@ namespace AmazonSigninTest
 
 					if (xOpenListing[iolc].EnumeratedCondition == ItemCondition.Used_Acceptable)
 					{
-						CurrentProduct.Condition = 1;
+						CurrentProduct.Condition = AmazonProduct.ConditionUsed;
 					}
 					else if (xOpenListing[iolc].EnumeratedCondition ==  ItemCondition.Used_Good)
 					{
-						CurrentProduct.Condition = 1;
+						CurrentProduct.Condition = AmazonProduct.ConditionUsed;
 					}
 					else if (xOpenListing[iolc].EnumeratedCondition ==  ItemCondition.Used_Like_New)
 					{
-						CurrentProduct.Condition = 1;
+						CurrentProduct.Condition = AmazonProduct.ConditionUsed;
 					}
 					else if (xOpenListing[iolc].EnumeratedCondition ==  ItemCondition.Used_Very_Good)
 					{
-						CurrentProduct.Condition = 1;
+						CurrentProduct.Condition = AmazonProduct.ConditionUsed;
 					}
 					else if (xOpenListing[iolc].EnumeratedCondition ==  ItemCondition.New)
 					{
-						CurrentProduct.Condition = 0;
+						CurrentProduct.Condition = AmazonProduct.ConditionNew;
 					}
 					else if (xOpenListing[iolc].EnumeratedCondition ==  ItemCondition.Collectible_Acceptable)
 					{
-						CurrentProduct.Condition = 2;
+						CurrentProduct.Condition = AmazonProduct.ConditionCollectable;
 					}
 					else if (xOpenListing[iolc].EnumeratedCondition ==  ItemCondition.Collectible_Good)
 					{
-						CurrentProduct.Condition = 2;
+						CurrentProduct.Condition = AmazonProduct.ConditionCollectable;
 					}
 					else if (xOpenListing[iolc].EnumeratedCondition ==  ItemCondition.Collectible_Like_New)
 					{
-						CurrentProduct.Condition = 2;
+						CurrentProduct.Condition = AmazonProduct.ConditionCollectable;
 					}
 					else if (xOpenListing[iolc].EnumeratedCondition ==  ItemCondition.Collectible_Very_Good)
 					{
-						CurrentProduct.Condition = 2;
+						CurrentProduct.Condition = AmazonProduct.ConditionCollectable;
 					}
 					xAmazonProductGroup.Add(CurrentProduct);
 					

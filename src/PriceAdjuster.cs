@@ -22,15 +22,15 @@ namespace AmazonSigninTest
 			decimal LowestPriceThatDoesNotIncludeOurStore = new decimal(-1);
 			decimal NewPrice = new decimal(-1);
 
-			if (CurrentAmazonProduct.Condition == 1)
+			if (CurrentAmazonProduct.Condition == AmazonProduct.ConditionUsed)
 			{
 				LowestPriceThatDoesNotIncludeOurStore = GetLowestRealPrice(StoreID , CurrentAmazonProduct ,true , true , true);
 			}
-			else if (CurrentAmazonProduct.Condition == 0)
+			else if (CurrentAmazonProduct.Condition == AmazonProduct.ConditionNew)
 			{
 				LowestPriceThatDoesNotIncludeOurStore = GetLowestRealPrice(StoreID , CurrentAmazonProduct ,false , true , false);
 			}
-			else if (CurrentAmazonProduct.Condition == 2)
+			else if (CurrentAmazonProduct.Condition == AmazonProduct.ConditionCollectable)
 			{
 				LowestPriceThatDoesNotIncludeOurStore = GetLowestRealPrice(StoreID , CurrentAmazonProduct ,false , false , true);
 			}
