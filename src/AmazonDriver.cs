@@ -146,7 +146,7 @@ namespace AmazonSigninTest
 						{
 							AmazonProduct currentAmazonProduct = xAmazonProductGroup.GetProductFromTempID(i1NameTrim.Trim());
 							PriceAdjuster xPriceAdjuster = new PriceAdjuster();
-							i1.value = xPriceAdjuster.MethodA(this.StoreID , 
+							i1.value = xPriceAdjuster.GetAdjustedPrice(this.StoreID , 
 								LowestPrice ,
 								PriceCut ,
 								PriceIfOnlyOneItemIsAvailable , 
@@ -234,7 +234,7 @@ namespace AmazonSigninTest
 				CurrentProduct.Lookup(CurrentProduct.ProductID);						
 				IHTMLInputElement inputCurrentPrice = (IHTMLInputElement) inputs.item("p." + xOpenListing[iolc].TagID ,0);
 				PriceAdjuster xPriceAdjuster = new PriceAdjuster();
-				inputCurrentPrice.value = xPriceAdjuster.MethodA(this.StoreID , 
+				inputCurrentPrice.value = xPriceAdjuster.GetAdjustedPrice(this.StoreID , 
 					LowestPrice ,
 					PriceCut ,
 					PriceIfOnlyOneItemIsAvailable , 
@@ -360,7 +360,7 @@ namespace AmazonSigninTest
 				{
 					IHTMLInputElement inputCurrentPrice = (IHTMLInputElement) xinputs.item("p." + this.xAmazonProductGroup.Products[iolc].TempID ,0);
 					PriceAdjuster xPriceAdjuster = new PriceAdjuster();
-					inputCurrentPrice.value = xPriceAdjuster.MethodA(this.StoreID , 
+					inputCurrentPrice.value = xPriceAdjuster.GetAdjustedPrice(this.StoreID , 
 						this.LowestPrice ,
 						this.PriceCut ,
 						this.PriceIfOnlyOneItemIsAvailable , 

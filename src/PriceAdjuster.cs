@@ -13,7 +13,7 @@ namespace AmazonSigninTest
 		{
 		}
 
-		public decimal MethodA(string StoreID , 
+		public decimal GetAdjustedPrice(string StoreID , 
 								decimal LowestAllowedPrice ,
 								decimal PriceCut ,
 								decimal SetPriceIfonlyOneItemIsAvailable , 
@@ -52,12 +52,12 @@ namespace AmazonSigninTest
 
 		public decimal GetLowestRealPrice(string StoreID , AmazonProduct CurrentAmazonProduct,bool IncludeUsed, bool IncludeNew , bool IncludeCollectable)
 		{
-			decimal LowestPriceX = new decimal(-1);
+			decimal LowestPriceU = new decimal(-1);
 			decimal LowestPriceN = new decimal(-1);
 			decimal LowestPriceC = new decimal(-1);
 			if (IncludeUsed)
 			{
-				LowestPriceX = GetLowestPriceThatDoesNotContainSellerID(StoreID.Trim() , CurrentAmazonProduct.UsedPrices );
+				LowestPriceU = GetLowestPriceThatDoesNotContainSellerID(StoreID.Trim() , CurrentAmazonProduct.UsedPrices );
 			}
 			
 			if (IncludeNew)
@@ -69,7 +69,7 @@ namespace AmazonSigninTest
 				LowestPriceC = GetLowestPriceThatDoesNotContainSellerID(StoreID.Trim() , CurrentAmazonProduct.CollectablePrices );
 			}
 
-			return LowestOfThreePrices(LowestPriceX	, LowestPriceN , LowestPriceC );
+			return LowestOfThreePrices(LowestPriceU	, LowestPriceN , LowestPriceC );
 		}
 
 		public decimal LowestOfThreePrices(decimal A , decimal B , decimal C)

@@ -32,30 +32,30 @@ public class PriceTests
 		return product;
 	}
 
-	static decimal MethodA(AmazonProduct product)
+	static decimal GetAdjustedPrice(AmazonProduct product)
 	{
-		return new PriceAdjuster().MethodA("STORE", 5m, 0.01m, 49.95m, product);
+		return new PriceAdjuster().GetAdjustedPrice("STORE", 5m, 0.01m, 49.95m, product);
 	}
 
 	[Fact]
-	public void MethodACutsTheLowestOtherSellersPriceOfTheConditionsThatCount()
+	public void GetAdjustedPriceCutsTheLowestOtherSellersPriceOfTheConditionsThatCount()
 	{
 		AmazonProduct.PriceData used = Offers("STORE", 10m, "A", 12m);
 		AmazonProduct.PriceData fresh = Offers("C", 20m);
 		AmazonProduct.PriceData collectable = Offers("D", 30m);
 
-		Assert.Equal(11.99m, MethodA(Product(AmazonProduct.ConditionUsed, 10m, used, fresh, collectable)));
-		Assert.Equal(19.99m, MethodA(Product(AmazonProduct.ConditionNew, 25m, used, fresh, collectable)));
-		Assert.Equal(29.99m, MethodA(Product(AmazonProduct.ConditionCollectable, 35m, used, fresh, collectable)));
+		Assert.Equal(11.99m, GetAdjustedPrice(Product(AmazonProduct.ConditionUsed, 10m, used, fresh, collectable)));
+		Assert.Equal(19.99m, GetAdjustedPrice(Product(AmazonProduct.ConditionNew, 25m, used, fresh, collectable)));
+		Assert.Equal(29.99m, GetAdjustedPrice(Product(AmazonProduct.ConditionCollectable, 35m, used, fresh, collectable)));
 	}
 
 	[Fact]
-	public void MethodAKeepsToTheLowestAllowedPriceAndSetsThePriceWhereNobodyElseSells()
+	public void GetAdjustedPriceKeepsToTheLowestAllowedPriceAndSetsThePriceWhereNobodyElseSells()
 	{
 		AmazonProduct.PriceData none = Offers();
-		Assert.Equal(5m, MethodA(Product(AmazonProduct.ConditionUsed, 6m, Offers("A", 4m), none, none)));
-		Assert.Equal(49.95m, MethodA(Product(AmazonProduct.ConditionUsed, 10m, Offers("STORE", 10m), none, none)));
-		Assert.Equal(49.95m, MethodA(Product(AmazonProduct.ConditionNotSet, 10m, Offers("A", 12m), none, none)));
+		Assert.Equal(5m, GetAdjustedPrice(Product(AmazonProduct.ConditionUsed, 6m, Offers("A", 4m), none, none)));
+		Assert.Equal(49.95m, GetAdjustedPrice(Product(AmazonProduct.ConditionUsed, 10m, Offers("STORE", 10m), none, none)));
+		Assert.Equal(49.95m, GetAdjustedPrice(Product(AmazonProduct.ConditionNotSet, 10m, Offers("A", 12m), none, none)));
 	}
 
 	[Fact]

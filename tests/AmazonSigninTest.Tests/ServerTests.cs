@@ -8,7 +8,7 @@ using Xunit;
 // the jobs that reach amazon.com and the store's page, through the stand-in server and its default data
 public class ServerTests
 {
-	// MethodA with store A2OURSTORE, lowest price 5.00, cut 0.01 and 49.95 where nobody else sells
+	// GetAdjustedPrice with store A2OURSTORE, lowest price 5.00, cut 0.01 and 49.95 where nobody else sells
 	const string Adjusted = "19.98 34.99 94.99 49.95 5.00";
 
 	static string PricesOnPage(IHTMLDocument2 document)
@@ -18,7 +18,7 @@ public class ServerTests
 	}
 
 	[Fact]
-	public void AdustPricesSavesMethodAsPricesOnThePage()
+	public void AdustPricesSavesTheAdjustedPricesOnThePage()
 	{
 		using (AmazonServer server = new AmazonServer())
 		{
