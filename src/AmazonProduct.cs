@@ -486,9 +486,8 @@ namespace AmazonSigninTest {
 				return resultArray;
 			}
 			public string GetPage(string URL) {
-				string aURL = URL;
 				WebClient aClient = new WebClient();
-				byte[] arrByteData = aClient.DownloadData(aURL);
+				byte[] arrByteData = aClient.DownloadData(URL);
 				return System.Text.Encoding.ASCII.GetString(arrByteData);
 			}
 		}

@@ -10,7 +10,7 @@ namespace AmazonSigninTest
 			TagID = "";
 			MerchantSKU = "";
 			ProductID = "";
-			CurrentPrice = new decimal(0);
+			CurrentPrice = 0;
 			CurrentQuantity = 0;
 			ListingID = "";
 			ProductName = "";

@@ -202,7 +202,7 @@ namespace AmazonSigninTest
 		public BasicData()
 		{
 			Title = "";
-			Price = new decimal(0);
+			Price = 0;
 			ProductID  = "";
 			m_SortBy = SortBy.Title;
 		}

@@ -19,8 +19,8 @@ namespace AmazonSigninTest
 								decimal SetPriceIfonlyOneItemIsAvailable , 
 								AmazonProduct CurrentAmazonProduct)
 		{
-			decimal LowestPriceThatDoesNotIncludeOurStore = new decimal(-1);
-			decimal NewPrice = new decimal(-1);
+			decimal LowestPriceThatDoesNotIncludeOurStore = -1;
+			decimal NewPrice = -1;
 
 			if (CurrentAmazonProduct.Condition == AmazonProduct.ConditionUsed)
 			{
@@ -52,9 +52,9 @@ namespace AmazonSigninTest
 
 		public decimal GetLowestRealPrice(string StoreID , AmazonProduct CurrentAmazonProduct,bool IncludeUsed, bool IncludeNew , bool IncludeCollectable)
 		{
-			decimal LowestPriceU = new decimal(-1);
-			decimal LowestPriceN = new decimal(-1);
-			decimal LowestPriceC = new decimal(-1);
+			decimal LowestPriceU = -1;
+			decimal LowestPriceN = -1;
+			decimal LowestPriceC = -1;
 			if (IncludeUsed)
 			{
 				LowestPriceU = GetLowestPriceThatDoesNotContainSellerID(StoreID.Trim() , CurrentAmazonProduct.UsedPrices );
@@ -75,22 +75,22 @@ namespace AmazonSigninTest
 		public decimal LowestOfThreePrices(decimal A , decimal B , decimal C)
 		{
 			ArrayList xa = new ArrayList();
-			if (A > new decimal(0))
+			if (A > 0)
 			{
-				xa.Add ((decimal)A);
+				xa.Add (A);
 			}
-			if (B > new decimal(0))
+			if (B > 0)
 			{
-				xa.Add ((decimal) B);
+				xa.Add (B);
 			}
-			if (C > new decimal(0))
+			if (C > 0)
 			{
-				xa.Add ((decimal) C);
+				xa.Add (C);
 			}
 			if (xa.Count < 1)
 
 			{
-				return new decimal(-1);
+				return -1;
 			}
 			xa.Sort();
 			return (decimal)xa[0];
@@ -101,7 +101,7 @@ namespace AmazonSigninTest
 		{
 			if (CurrentPriceData.IsSetSuccessfully == false)
 			{
-				return new decimal(-1);
+				return -1;
 			}
 
 			StringCollection ExcludedBaseSellerIDs = new StringCollection();
@@ -125,7 +125,7 @@ namespace AmazonSigninTest
 			}
 			else
 			{
-				return new decimal(-1);
+				return -1;
 			}
 
 		}
