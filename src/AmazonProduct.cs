@@ -93,19 +93,19 @@ namespace AmazonSigninTest {
 			Console.WriteLine(CollectablePrices.ToString());
 		}
 		private decimal GetNormalSuggestedPrice(decimal mPriceCut, PriceData mPriceData) {
-			decimal input = -1;
+			decimal resultPrice = -1;
 			if (CurrentPrice > mPriceData.LowestPrice) {
-				input = mPriceData.LowestPrice - mPriceCut;
+				resultPrice = mPriceData.LowestPrice - mPriceCut;
 			} else if (CurrentPrice == mPriceData.LowestPrice) {
 				if(mPriceData.MoreThanOneLowestPrice) {
-					input = mPriceData.LowestPrice - mPriceCut;
+					resultPrice = mPriceData.LowestPrice - mPriceCut;
 				} else {
-					input = mPriceData.LowestPrice;
+					resultPrice = mPriceData.LowestPrice;
 				}
 			} else if (CurrentPrice < mPriceData.LowestPrice) {
-				input = mPriceData.LowestPrice - mPriceCut;
+				resultPrice = mPriceData.LowestPrice - mPriceCut;
 			}
-			return input;
+			return resultPrice;
 		}
 		private decimal CheckPrices(bool mRaiseToJustUnderNextLowestPrice, decimal mPriceCut, PriceData CurrentPriceData) {
 			if(CurrentPriceData.IsSetSuccessfully == false) {
@@ -269,25 +269,25 @@ namespace AmazonSigninTest {
 			}
 			private bool SetHighestPriceOfFirst25() {
 				if(LowestPrices.Length > 0) {
-					decimal Input = LowestPrices[0];
+					decimal highest = LowestPrices[0];
 					for(int i=0; i<LowestPrices.Length; i++) {
-						if(Input < LowestPrices[i] ) {
-							Input = LowestPrices[i];
+						if(highest < LowestPrices[i] ) {
+							highest = LowestPrices[i];
 						}
 					}
-					HighestPriceOfFirst25 = Input;
+					HighestPriceOfFirst25 = highest;
 					return true;
 				}
 				return false;
 			}
 			private bool SetAverageOfFirst25() {
 				if(LowestPrices.Length > 0) {
-					decimal Input = 0;
+					decimal total = 0;
 					for(int i=0; i<LowestPrices.Length; i++) {
-						Input += LowestPrices[i];
+						total += LowestPrices[i];
 					}
 					decimal division = Convert.ToDecimal(LowestPrices.Length);
-					AverageOfFirst25 = Input / division;
+					AverageOfFirst25 = total / division;
 					return true;
 				}
 				return false;
@@ -334,13 +334,13 @@ namespace AmazonSigninTest {
 			}
 			private bool SetLowestPrice() {
 				if(LowestPrices.Length > 0) {
-					decimal Input = LowestPrices[0];
+					decimal lowest = LowestPrices[0];
 					for(int i=0; i<LowestPrices.Length; i++) {
-						if(Input > LowestPrices[i] ) {
-							Input = LowestPrices[i];
+						if(lowest > LowestPrices[i] ) {
+							lowest = LowestPrices[i];
 						}
 					}
-					LowestPrice = Input;
+					LowestPrice = lowest;
 					return true;
 				}
 				return false;
